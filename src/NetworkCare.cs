@@ -1,0 +1,241 @@
+using Photon.Pun;
+using UnityEngine;
+
+public class NetworkCare : MonoBehaviourPunCallbacks
+{
+    #region(ObjectPush)
+    public void PushObject(Vector3 force, GameObject g)
+    {
+        photonView.RPC("SyncObjectPush", RpcTarget.All, force, g.GetPhotonView().ViewID);
+    }
+
+    [PunRPC]
+    public void SyncObjectPush(Vector3 force, int photonViewID)
+    {
+        GameObject obj = PhotonView.Find(photonViewID).gameObject;
+        Rigidbody targetRb = obj.GetComponent<Rigidbody>();
+        targetRb.AddForce(force, ForceMode.Impulse);
+    }
+    #endregion
+    #region Object Pick
+
+    public void PickObj(GameObject hand, GameObject objToPick)
+    {
+        photonView.RPC("SyncPickObj", RpcTarget.All, hand.GetPhotonView().ViewID, objToPick.GetPhotonView().ViewID);
+    }
+
+
+
+
+    [PunRPC]
+    public void SyncPickObj(int handViewID, int objViewID)
+    {
+        GameObject hand = PhotonView.Find(handViewID).gameObject;
+        GameObject objToPick = PhotonView.Find(objViewID).gameObject;
+        Transform objTransform = objToPick.transform;
+        Rigidbody objRb = objToPick.GetComponent<Rigidbody>();
+        Transform handTransform = hand.transform;
+        Collider objColl = objToPick.GetComponent<Collider>();
+        PhotonTransformView objView = objToPick.GetComponent<PhotonTransformView>();
+        objView.enabled = false;
+
+        objTransform.SetParent(handTransform);
+        objTransform.localPosition = Vector3.zero;
+        objTransform.localEulerAngles = Vector3.zero;
+        objRb.isKinematic = true;
+        objColl.enabled = false;
+        objToPick.tag = "Untagged";
+        if (objToPick.name == "Chick(Clone)")
+        {
+            NpcMovements npcMov = objToPick.GetComponent<NpcMovements>();
+            UnityEngine.AI.NavMeshAgent npcAgent = objToPick.GetComponent<UnityEngine.AI.NavMeshAgent>();
+            npcAgent.enabled = false;
+            npcMov.inHand = true;
+            print(objToPick.name);
+        }
+
+    }
+    #endregion
+    #region Drop Object
+    public void DropObj(GameObject objToDrop, string tag)
+    {
+        photonView.RPC("DropSync", RpcTarget.All, objToDrop.GetPhotonView().ViewID, tag);
+    }
+
+    [PunRPC]
+    public void DropSync(int objViewID, string tag)
+    {
+        GameObject obj = PhotonView.Find(objViewID).gameObject;
+        Transform objTransform = obj.transform;
+        Rigidbody objRb = obj.GetComponent<Rigidbody>();
+        PhotonTransformView objView = obj.GetComponent<PhotonTransformView>();
+        Collider objColl = obj.GetComponent<Collider>();
+        objColl.enabled = true;
+        objRb.isKinematic = false;
+        objView.enabled = true;
+        obj.tag = tag;
+        objTransform.SetParent(null);
+        if (obj.name == "Chick(Clone)")
+        {
+            NpcMovements npcMov = obj.GetComponent<NpcMovements>();
+            UnityEngine.AI.NavMeshAgent npcAgent = obj.GetComponent<UnityEngine.AI.NavMeshAgent>();
+            npcAgent.enabled = true;
+            npcMov.inHand = false;
+        }
+    }
+    #endregion
+    #region Instance Obj
+    public void CreateObj(GameObject Pos, string sad, Quaternion eul)
+    {
+        photonView.RPC("CreateSync", RpcTarget.MasterClient, Pos.GetPhotonView().ViewID, sad, eul);
+    }
+
+    [PunRPC]
+    public void CreateSync(int hand, string sad, Quaternion eul)
+    {
+        PhotonView view = PhotonView.Find(hand);
+        if (sad == null)
+        {
+            Debug.LogError("CreateSync: One or more parameters are null.");
+            return;
+        }
+
+        GameObject obj = PhotonNetwork.InstantiateSceneObject(sad, view.transform.position, eul, 0);
+    }
+    #endregion
+    #region Destroy Obj
+    public void DestroyObj(GameObject gameObject)
+    {
+        photonView.RPC("SyncDestroy", RpcTarget.MasterClient, gameObject.GetPhotonView().ViewID);
+    }
+
+    [PunRPC]
+    public void SyncDestroy(int g)
+    {
+        PhotonView view = PhotonView.Find(g);
+        PhotonNetwork.Destroy(view.gameObject);
+    }
+    #endregion
+    #region Change Tag
+    public void ChangeTag(GameObject go)
+    {
+        photonView.RPC("ChangeSyncTag", RpcTarget.All, go.GetPhotonView().ViewID);
+    }
+
+    [PunRPC]
+    public void ChangeSyncTag(int go)
+    {
+        PhotonView view = PhotonView.Find(go);
+        view.gameObject.tag = "Untagged";
+    }
+    #endregion
+    #region Platform
+    public void PlatformUp(GameObject character, GameObject platform)
+    {
+        photonView.RPC("SyncPlatformUp", RpcTarget.AllBuffered, character.GetPhotonView().ViewID, platform.GetPhotonView().ViewID);
+    }
+
+    [PunRPC]
+    public void SyncPlatformUp(int character, int platform)
+    {
+        GameObject Char = PhotonView.Find(character).gameObject;
+        GameObject plat = PhotonView.Find(platform).gameObject;
+        Transform platTr = plat.transform;
+        Transform CharTr = Char.transform;
+        CharTr.transform.SetParent(platTr.transform);
+    }
+    public void PlatformDown(GameObject character)
+    {
+        photonView.RPC("SyncPlatformDown", RpcTarget.AllBuffered, character.GetPhotonView().ViewID);
+    }
+
+    [PunRPC]
+    public void SyncPlatformDown(int character)
+    {
+        GameObject Char = PhotonView.Find(character).gameObject;
+        Transform CharTr = Char.transform;
+        CharTr.SetParent(null);
+    }
+
+    #endregion
+    #region Active
+    public void OpenCloseGameoject(GameObject g, bool s)
+    {
+        photonView.RPC("SetActiveFalseTrue", RpcTarget.AllBuffered, g.GetPhotonView().ViewID, s);
+    }
+
+    [PunRPC]
+    public void SetActiveFalseTrue(int i, bool s)
+    {
+        PhotonView view = PhotonView.Find(i);
+        view.gameObject.SetActive(s);
+    }
+    #endregion
+    #region  Anim
+    public void AnimPlay(GameObject Anim, string name)
+    {
+        photonView.RPC("SyncAnimPlay", RpcTarget.AllBuffered, Anim.GetPhotonView().ViewID, name);
+    }
+
+    [PunRPC]
+    public void SyncAnimPlay(int i, string name)
+    {
+        PhotonView view = PhotonView.Find(i);
+        Animator anim = view.GetComponent<Animator>();
+        anim.Play(name);
+
+    }
+    #endregion
+    #region Instance
+
+    public System.Collections.IEnumerator SafeInstantiate(string PrefName, Vector3 position, Quaternion rotation)
+    {
+        float timeout = 5f; // 5 saniye timeout süresi
+        float elapsedTime = 0f;
+
+        while (true)
+        {
+            GameObject newObject = PhotonNetwork.InstantiateSceneObject(PrefName, position, rotation, 0);
+
+            if (newObject != null)
+            {
+                yield break; // Eðer obje oluþturulduysa döngüyü sonlandýr
+            }
+
+            elapsedTime += Time.deltaTime;
+            if (elapsedTime >= timeout)
+            {
+                Debug.LogError("SafeInstantiate: Instantiate timeout!");
+                yield break; // Eðer timeout süresi aþýldýysa döngüyü sonlandýr
+            }
+
+            yield return null; // Bir sonraki frame'e geç
+        }
+    }
+    #endregion
+
+    #region Flinging
+
+    public void Fling(GameObject gameObj, GameObject cam)
+    {
+        photonView.RPC("SyncFling", RpcTarget.AllBuffered, gameObj.GetPhotonView().ViewID, cam.GetPhotonView().ViewID);
+    }
+    [PunRPC]
+    private void SyncFling(int gameObj, int cam)
+    {
+        PhotonView gameObjView = PhotonView.Find(gameObj);
+        PhotonView camView = PhotonView.Find(cam);
+        Transform rot = camView.transform;
+        Rigidbody rb = gameObjView.GetComponent<Rigidbody>();
+        if (rb != null)
+        {
+            Vector3 normalizedForce = rot.transform.forward;
+            rb.AddForce(normalizedForce * 15f, ForceMode.Impulse);
+        }
+        else
+        {
+            Debug.LogWarning("Rigidbody component not found on the object. Make sure the object has a Rigidbody.");
+        }
+    }
+    #endregion
+}

@@ -1,0 +1,64 @@
+using Photon.Pun;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.UI;
+public class TreeManager : MonoBehaviourPunCallbacks, IPunObservable
+{
+    public NetworkCare care;
+    public GameObject[] insPos;
+    public bool isDestroy;
+    public int saveOrNot;
+
+    private void Start()
+    {
+        care = FindAnyObjectByType<NetworkCare>();
+
+    }
+    public override void OnJoinedRoom()
+    {
+    }
+    public void CreateObj()
+    {
+        care.CreateObj(insPos[0], "LogParent", insPos[0].transform.rotation);
+    }
+
+
+    public void CutTree()
+    {
+        photonView.RPC("SyncCutTree", RpcTarget.MasterClient, isDestroy);
+    }
+
+    [PunRPC]
+    void SyncCutTree(bool targetState)
+    {
+        ChangeMyTag();
+        care.OpenCloseGameoject(gameObject, false);
+        targetState = true;
+    }
+
+    public void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info)
+    {
+        if (stream.IsWriting)
+        {
+            // Sýnýfýn verilerini veya durumunu stream aracýlýðýyla göndermek için aþaðýdaki satýrlarý uygulayýn.
+            // Örnek olarak:
+            stream.SendNext(isDestroy);
+        }
+        else
+        {
+            // Sýnýfýn verilerini veya durumunu stream aracýlýðýyla almak için aþaðýdaki satýrlarý uygulayýn.
+            // Örnek olarak:
+            isDestroy = (bool)stream.ReceiveNext();
+            if(isDestroy)
+            {
+                CutTree();
+                print("this is call");
+            }
+        }
+    }
+
+    public void ChangeMyTag()
+    {
+        care.ChangeTag(gameObject);
+    }
+}
