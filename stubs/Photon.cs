@@ -86,7 +86,7 @@ namespace Photon.Pun
         public void RPC(string methodName, RpcTarget target, params object[] parameters)
         {
             bool found = false;
-            foreach (MonoBehaviour mb in gameObject.components.OfType<MonoBehaviour>().ToArray())
+            foreach (MonoBehaviour mb in gameObject.GetComponents<MonoBehaviour>())
                 for (Type t = mb.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
                     foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                         if (m.Name == methodName && m.IsDefined(typeof(PunRPC)))
