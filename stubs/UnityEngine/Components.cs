@@ -1,6 +1,6 @@
 // Stand-in for Unity's built-in components that the scripts use: Animator (remembers what it
-// plays), Camera, Canvas, UnityEngine.UI, UnityEngine.Events and UnityEngine.AI (the whole world is
-// walkable; an agent walks straight to its destination). Nothing is drawn.
+// plays), Camera, Canvas, UnityEngine.UI, UnityEngine.Events, UnityEngine.AI (the whole world is
+// walkable; an agent walks straight to its destination) and SceneManager. Nothing is drawn.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -82,5 +82,14 @@ namespace UnityEngine.AI
             hit = new NavMeshHit { position = sourcePosition };
             return true;
         }
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public static class SceneManager
+    {
+        /// <summary>Takes effect at the end of the frame.</summary>
+        public static void LoadScene(int sceneBuildIndex) => Engine.LoadScene(sceneBuildIndex);
     }
 }
