@@ -1,6 +1,7 @@
 // Stand-in for Photon PUN 2 (Photon.Pun) and its realtime client (Photon.Realtime). Photon's cloud is
 // a game server and is not rebuilt: there is one client, in this process, that is also the master
-// client, with no network. Callbacks come on a later frame, RPCs run at once.
+// client, with no network. Callbacks come two frames after the call (a round trip to the server, so
+// a scene loaded meanwhile gets them), RPCs run at once.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -173,10 +174,10 @@ public static class PhotonNetwork
         return true;
     }
 
-    /// <summary>Sends the callbacks queued before this frame to every enabled callback target.</summary>
+    /// <summary>Sends the callbacks queued two frames ago or earlier to every enabled callback target.</summary>
     internal static void Dispatch()
     {
-        var due = pending.Where(p => p.frame < Time.frameCount).ToArray();
+        var due = pending.Where(p => p.frame + 2 <= Time.frameCount).ToArray();
         pending.RemoveAll(due.Contains);
         foreach (var p in due)
             foreach (MonoBehaviourPunCallbacks c in Engine.Live<MonoBehaviourPunCallbacks>())

@@ -68,4 +68,57 @@ public class RuleTests
         Assert.Equal(State.idle, player.state);
         Assert.Equal(0, build.groundHitObj.transform.childCount);
     }
+
+    [Fact]
+    public void AtThreeHundredNothingIsSoldAndClosingTwiceChangesNothing()
+    {
+        Character player = Enter();
+        Do("look Market", "press E");
+        Market market = Object.FindAnyObjectByType<Market>();
+        market.money = 300;
+        Do("click Buy Box");
+        Assert.Equal(300, market.money);
+        Assert.DoesNotContain(Engine.Objects, g => g.name == "Box(Clone)");
+        Do("click CloseMarket", "wait 0.5", "click CloseMarket", "wait 0.5");
+        Assert.Same(player.characterSetup.camParent, player.cam.parent);
+        Assert.True(player.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void AHeldChickStopsAndIdlesAndWalksAgainOnceDropped()
+    {
+        Enter();
+        Do("look Market", "press E", "click Buy Chick", "click CloseMarket", "wait 0.5", "look Chick(Clone)", "press E");
+        GameObject chick = Get("Chick(Clone)");
+        Animator animator = chick.GetComponent<Animator>();
+        Assert.True(chick.GetComponent<NpcMovements>().inHand);
+        Assert.False(chick.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled);
+        Assert.True(animator.GetBool("Idle"));
+        Do("press E");
+        Assert.False(animator.GetBool("Idle"));
+        for (int i = 0; i < 650 && !animator.GetBool("Walk"); i++) Play.Frames(1);
+        Assert.True(animator.GetBool("Walk"));
+    }
+
+    [Fact]
+    public void SafeInstantiateOfAnUnknownPrefabLogsATimeoutAfterFiveSeconds()
+    {
+        Enter();
+        NetworkCare care = Object.FindAnyObjectByType<NetworkCare>();
+        var console = new System.IO.StringWriter();
+        System.IO.TextWriter before = System.Console.Out;
+        System.Console.SetOut(console);
+        try
+        {
+            care.StartCoroutine(care.SafeInstantiate("Unknown", Vector3.zero, Quaternion.identity));
+            Do("wait 4.9");
+            Assert.DoesNotContain("timeout", console.ToString());
+            Do("wait 0.2");
+            Assert.Contains("Error: SafeInstantiate: Instantiate timeout!", console.ToString());
+        }
+        finally
+        {
+            System.Console.SetOut(before);
+        }
+    }
 }
