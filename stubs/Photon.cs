@@ -1,7 +1,6 @@
 // Stand-in for Photon PUN 2 (Photon.Pun) and its realtime client (Photon.Realtime). Photon's cloud is
 // a game server and is not rebuilt: there is one client, in this process, that is also the master
-// client, with no network. Callbacks come two frames after the call (a round trip to the server, so
-// a scene loaded meanwhile gets them), RPCs run at once.
+// client, with no network. Callbacks come on a later frame, RPCs run at once.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -134,13 +133,13 @@ public static class PhotonNetwork
         return Later(c => c.OnJoinedRoom());
     }
 
-    /// <summary>Leaving goes back to the master server, as PUN does.</summary>
+    /// <summary>Leaving goes back to the master server, as PUN does, which takes a frame more.</summary>
     public static bool LeaveRoom()
     {
         if (CurrentRoom == null) return Fail("LeaveRoom() failed. Not in a room.");
         CurrentRoom = null;
         Later(c => c.OnLeftRoom());
-        return Later(c => c.OnConnectedToMaster());
+        return Later(c => c.OnConnectedToMaster(), 2);
     }
 
     public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, byte group = 0, object[] data = null)
@@ -162,7 +161,7 @@ public static class PhotonNetwork
         return false;
     }
 
-    static bool Later(Action<MonoBehaviourPunCallbacks> call)
+    static bool Later(Action<MonoBehaviourPunCallbacks> call, int frames = 1)
     {
         if (handler == null || handler.destroyed)
         {
@@ -170,14 +169,14 @@ public static class PhotonNetwork
             UnityEngine.Object.DontDestroyOnLoad(go);
             handler = go.AddComponent<PhotonHandler>();
         }
-        pending.Add((Time.frameCount, call));
+        pending.Add((Time.frameCount + frames, call));
         return true;
     }
 
-    /// <summary>Sends the callbacks queued two frames ago or earlier to every enabled callback target.</summary>
+    /// <summary>Sends the callbacks that are due to every enabled callback target.</summary>
     internal static void Dispatch()
     {
-        var due = pending.Where(p => p.frame + 2 <= Time.frameCount).ToArray();
+        var due = pending.Where(p => p.frame <= Time.frameCount).ToArray();
         pending.RemoveAll(due.Contains);
         foreach (var p in due)
             foreach (MonoBehaviourPunCallbacks c in Engine.Live<MonoBehaviourPunCallbacks>())

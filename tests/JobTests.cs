@@ -19,7 +19,7 @@ public class JobTests
     internal static Character Enter()
     {
         Play.Start();
-        Do("click EnterRoom", "wait 0.1");
+        Do("click EnterRoom");
         return Object.FindAnyObjectByType<Character>();
     }
 
