@@ -48,8 +48,8 @@ public static class Play
                 break;
             case "down": Keys(w, Input.Press); break;
             case "up": Keys(w, Input.Release); break;
-            case "wait": Frames(Math.Max(1, (int)Math.Round(float.Parse(w[1], CultureInfo.InvariantCulture) / Time.deltaTime))); return;
-            case "axis": Input.SetAxis(string.Join(" ", w[1..^1]), float.Parse(w[^1], CultureInfo.InvariantCulture)); break;
+            case "wait": Frames(Math.Max(1, (int)Math.Round(Number(w[1]) / Time.deltaTime))); return;
+            case "axis": Input.SetAxis(string.Join(" ", w[1..^1]), Number(w[^1])); break;
             case "look":
                 Transform cam = Find<Character>().cam;
                 cam.rotation = Quaternion.LookRotation(Target(w) - cam.position);
@@ -79,8 +79,9 @@ public static class Play
         foreach (string key in w.Skip(1)) action(Enum.Parse<KeyCode>(key));
     }
 
-    static Vector3 Point(string[] w) =>
-        new Vector3(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture), float.Parse(w[3], CultureInfo.InvariantCulture));
+    static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+
+    static Vector3 Point(string[] w) => new Vector3(Number(w[1]), Number(w[2]), Number(w[3]));
 
     /// <summary>A point, or the centre of a named object's collider (its position when it has none).</summary>
     static Vector3 Target(string[] w)

@@ -10,7 +10,7 @@ using UnityEngine;
 
 namespace Photon.Pun;
 
-public enum RpcTarget { All, Others, MasterClient, AllBuffered, OthersBuffered }
+public enum RpcTarget { All, MasterClient, AllBuffered }
 
 [AttributeUsage(AttributeTargets.Method)]
 public class PunRPC : Attribute { }
