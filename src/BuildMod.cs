@@ -76,7 +76,8 @@ public class BuildMod : MonoBehaviourPunCallbacks
         }
         if (Input.GetKeyDown(KeyCode.Escape) && cr.state == State.build)
         {
-            Destroy(groundHitObj.transform.GetChild(0).gameObject);
+            if (groundHitObj.transform.childCount == 1)
+                Destroy(groundHitObj.transform.GetChild(0).gameObject);
             cr.state = State.idle;
         }
     }

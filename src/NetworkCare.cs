@@ -218,7 +218,7 @@ public class NetworkCare : MonoBehaviourPunCallbacks
 
     public void Fling(GameObject gameObj, GameObject cam)
     {
-        photonView.RPC("SyncFling", RpcTarget.AllBuffered, gameObj.GetPhotonView().ViewID, cam.GetPhotonView().ViewID);
+        photonView.RPC("SyncFling", RpcTarget.All, gameObj.GetPhotonView().ViewID, cam.GetPhotonView().ViewID);
     }
     [PunRPC]
     private void SyncFling(int gameObj, int cam)

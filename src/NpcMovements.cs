@@ -28,7 +28,7 @@ public class NpcMovements : Photon.Pun.MonoBehaviourPunCallbacks
         {
             timer += Time.deltaTime;
             anim.SetBool("Idle", false);
-            if (timer >= wanderTimer)
+            if (timer >= wanderTimer && photonView.IsMine)
             {
                 wanderTimer = Random.Range(1, 12);
                 Vector3 newPos = RandomNavSphere(transform.position, wanderRadius, -1);
@@ -60,7 +60,7 @@ public class NpcMovements : Photon.Pun.MonoBehaviourPunCallbacks
 
         UnityEngine.AI.NavMeshHit navHit;
 
-        NavMesh.SamplePosition(randDirection, out navHit, dist, layermask);
+        if (!NavMesh.SamplePosition(randDirection, out navHit, dist, layermask)) return origin;
 
         return navHit.position;
     }

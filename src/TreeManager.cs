@@ -33,7 +33,7 @@ public class TreeManager : MonoBehaviourPunCallbacks, IPunObservable
     {
         ChangeMyTag();
         care.OpenCloseGameoject(gameObject, false);
-        targetState = true;
+        isDestroy = true;
     }
 
     public void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info)

@@ -23,6 +23,7 @@ public class UiManager : MonoBehaviourPunCallbacks
         mainCircle = GameObject.Find("MainSelector").GetComponent<CircleSelector>();
         build = GetComponent<BuildMod>();
         care = FindAnyObjectByType<NetworkCare>();
+        if (!photonView.IsMine) return;
         buildCircle.Buttons[0].GetComponent<Xamin.Button>().action.AddListener(() => GetObj(0));
         buildCircle.Buttons[1].GetComponent<Xamin.Button>().action.AddListener(() => GetObj(1));
         buildCircle.Buttons[2].GetComponent<Xamin.Button>().action.AddListener(() => GetObj(2));
@@ -58,6 +59,7 @@ public class UiManager : MonoBehaviourPunCallbacks
 
     private void Update()
     {
+        if (!photonView.IsMine) return;
         if ((cr.state == State.idle || cr.state == State.build || cr.state == State.axe) && Input.GetKey(KeyCode.Tab))
         {
             timing -= Time.deltaTime;
