@@ -31,7 +31,7 @@ public class Activator : MonoBehaviourPun
     {
         // The ray reaches 6 units and only hits layers in layerMask, so tags on other layers are
         // never seen.
-        if (Physics.Raycast(HitCam.position, HitCam.transform.forward, out RaycastHit hit, 6, layerMask)&&photonView.IsMine)
+        if (Physics.Raycast(HitCam.position, HitCam.forward, out RaycastHit hit, 6, layerMask)&&photonView.IsMine)
         {
             if (hit.collider.CompareTag("Door"))
             {

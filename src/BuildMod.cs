@@ -34,7 +34,7 @@ public class BuildMod : MonoBehaviourPunCallbacks
     void HandleInput()
     {
         //Ground Raycast
-        if (Physics.Raycast(HitCam.position, HitCam.transform.forward, out RaycastHit groundHit, 15, layerMask: (int)groundMask))
+        if (Physics.Raycast(HitCam.position, HitCam.forward, out RaycastHit groundHit, 15, layerMask: groundMask))
         {
             HandleGroundRaycast(groundHit);
         }
@@ -65,7 +65,7 @@ public class BuildMod : MonoBehaviourPunCallbacks
             RotateObject(scrollInput);
         // Building needs exactly one preview child under groundHitObj; with none there is nothing
         // to place.
-        if (Input.GetMouseButtonDown(0) && groundHitObj.transform.childCount.Equals(1) && cr.state == State.build && !inAction)
+        if (Input.GetMouseButtonDown(0) && groundHitObj.transform.childCount == 1 && cr.state == State.build && !inAction)
         {
             StartCoroutine(BuildCoroutine());
             inAction = true;
@@ -94,7 +94,7 @@ public class BuildMod : MonoBehaviourPunCallbacks
 
     void ReplaceObject(string s)
     {
-        care.CreateObj(groundHitObj.gameObject, s, putVector);
+        care.CreateObj(groundHitObj, s, putVector);
     }
     /// <summary>
     /// Keeps at most one preview child by removing the current one before adding the new piece.

@@ -52,8 +52,6 @@ public class CarController : MonoBehaviourPunCallbacks
         // Motor torque is set on the front wheel colliders only.
         frontLeftWheelCollider.motorTorque = verticalInput * motorForce;
         frontRightWheelCollider.motorTorque = verticalInput * motorForce;
-        frontRightWheelCollider.motorTorque = verticalInput * motorForce;
-        frontRightWheelCollider.motorTorque = verticalInput * motorForce;
         // Brake torque is either full breakForce or zero, so space gives no partial braking.
         currentbreakForce = isBreaking ? breakForce : 0f;
         ApplyBreaking();

@@ -42,16 +42,15 @@ public class DoorManager : MonoBehaviourPunCallbacks, IPunObservable
     /// </summary>
     private void OpenDoor()
     {
-        Transform _d = transform;
             inAction = true;
             isOpen = true;
             if (isLeftDoor)
             {
-                 _d.DOLocalRotateQuaternion(Quaternion.Euler(0f, -90f, 0f), 1).OnComplete(() => { inAction = false; });
+                 transform.DOLocalRotateQuaternion(Quaternion.Euler(0f, -90f, 0f), 1).OnComplete(() => { inAction = false; });
             }
             else
             {
-            _d.DOLocalRotateQuaternion(Quaternion.Euler(0f, 90f, 0f), 1).OnComplete(() => { inAction = false; });
+            transform.DOLocalRotateQuaternion(Quaternion.Euler(0f, 90f, 0f), 1).OnComplete(() => { inAction = false; });
 
             }
       
@@ -59,10 +58,9 @@ public class DoorManager : MonoBehaviourPunCallbacks, IPunObservable
 
     private void CloseDoor()
     {
-        Transform _d = transform;
         inAction = true;
             isOpen = false;
-            _d.DOLocalRotateQuaternion(Quaternion.Euler(0f, 0f, 0f), 1).OnComplete(() => { inAction = false; });
+            transform.DOLocalRotateQuaternion(Quaternion.identity, 1).OnComplete(() => { inAction = false; });
         
     }
 

@@ -51,9 +51,9 @@ public class Market : MonoBehaviourPunCallbacks
             playerGo.SetActive(true);
             camRoot.SetActive(true);
             characterController.enabled = true;
-            playerCam.transform.SetParent(camParent);
-            playerCam.transform.DOLocalMove(Vector3.zero, 0.4f);
-            playerCam.transform.DOLocalRotateQuaternion(Quaternion.identity, 0.4f);
+            playerCam.SetParent(camParent);
+            playerCam.DOLocalMove(Vector3.zero, 0.4f);
+            playerCam.DOLocalRotateQuaternion(Quaternion.identity, 0.4f);
             Cursor.lockState = CursorLockMode.Locked;
             Cursor.visible = false;
             transform.GetChild(0).GetComponent<Canvas>().worldCamera = null;

@@ -28,7 +28,7 @@ public class MarketInput : MonoBehaviourPunCallbacks
 
     private void CheckMarketInteraction()
     {
-        if (Physics.Raycast(HitCam.position, HitCam.transform.forward, out RaycastHit hit, 10, layerMask))
+        if (Physics.Raycast(HitCam.position, HitCam.forward, out RaycastHit hit, 10, layerMask))
         {
             if (hit.collider.CompareTag("Market"))
             {

@@ -35,11 +35,11 @@ public class NCharacterSetup : MonoBehaviourPun
     {
         camRoot.SetActive(false);
         characterController.enabled = false;
-        playerCam.transform.SetParent(t);
-        playerCam.transform.DOLocalMove(new Vector3(1.783f, 0, 0), 0.4f);
+        playerCam.SetParent(t);
+        playerCam.DOLocalMove(new Vector3(1.783f, 0, 0), 0.4f);
         // This rotation turns the camera -90 degrees around the vertical axis so it faces the shop
         // from the side of the 1.783 offset.
-        playerCam.transform.DOLocalRotateQuaternion(new Quaternion(-1.04308114e-07f, -0.7071069f, -1.11758695e-07f, 0.70710677f), 0.4f);
+        playerCam.DOLocalRotateQuaternion(new Quaternion(-1.04308114e-07f, -0.7071069f, -1.11758695e-07f, 0.70710677f), 0.4f);
         // The cursor is freed so the shop UI can be clicked; CloseMarket locks it again.
         Cursor.lockState = CursorLockMode.None;
         Cursor.visible = true;

@@ -100,7 +100,7 @@ public class NetworkCare : MonoBehaviourPunCallbacks
             return;
         }
 
-        GameObject obj = PhotonNetwork.InstantiateSceneObject(sad, view.transform.position, eul, 0);
+        PhotonNetwork.InstantiateSceneObject(sad, view.transform.position, eul, 0);
     }
     #endregion
     #region Destroy Obj
@@ -138,11 +138,7 @@ public class NetworkCare : MonoBehaviourPunCallbacks
     [PunRPC]
     public void SyncPlatformUp(int character, int platform)
     {
-        GameObject Char = PhotonView.Find(character).gameObject;
-        GameObject plat = PhotonView.Find(platform).gameObject;
-        Transform platTr = plat.transform;
-        Transform CharTr = Char.transform;
-        CharTr.transform.SetParent(platTr.transform);
+        PhotonView.Find(character).transform.SetParent(PhotonView.Find(platform).transform);
     }
     public void PlatformDown(GameObject character)
     {
@@ -152,9 +148,7 @@ public class NetworkCare : MonoBehaviourPunCallbacks
     [PunRPC]
     public void SyncPlatformDown(int character)
     {
-        GameObject Char = PhotonView.Find(character).gameObject;
-        Transform CharTr = Char.transform;
-        CharTr.SetParent(null);
+        PhotonView.Find(character).transform.SetParent(null);
     }
 
     #endregion
@@ -225,12 +219,10 @@ public class NetworkCare : MonoBehaviourPunCallbacks
     {
         PhotonView gameObjView = PhotonView.Find(gameObj);
         PhotonView camView = PhotonView.Find(cam);
-        Transform rot = camView.transform;
         Rigidbody rb = gameObjView.GetComponent<Rigidbody>();
         if (rb != null)
         {
-            Vector3 normalizedForce = rot.transform.forward;
-            rb.AddForce(normalizedForce * 15f, ForceMode.Impulse);
+            rb.AddForce(camView.transform.forward * 15f, ForceMode.Impulse);
         }
         else
         {

@@ -57,7 +57,7 @@ public class NetworkManager : MonoBehaviourPunCallbacks
         {
             playerName.text = Random.Range(0f, 999f).ToString();
         }
-        RoomOptions roomOptions = new RoomOptions { MaxPlayers = (byte)int.Parse(maxPlayer.text), IsVisible = roomVisible.isOn, IsOpen = roomCanEnter.isOn };
+        RoomOptions roomOptions = new RoomOptions { MaxPlayers = byte.Parse(maxPlayer.text), IsVisible = roomVisible.isOn, IsOpen = roomCanEnter.isOn };
         OnJoinedLobby();
         if (roomName.text == "")
         {

@@ -58,9 +58,7 @@ public class NpcMovements : Photon.Pun.MonoBehaviourPunCallbacks
 
         randDirection += origin;
 
-        UnityEngine.AI.NavMeshHit navHit;
-
-        if (!NavMesh.SamplePosition(randDirection, out navHit, dist, layermask)) return origin;
+        if (!NavMesh.SamplePosition(randDirection, out NavMeshHit navHit, dist, layermask)) return origin;
 
         return navHit.position;
     }

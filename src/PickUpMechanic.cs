@@ -23,7 +23,7 @@ public class PickUpMechanic : Photon.Pun.MonoBehaviourPunCallbacks
             return;
         }
 
-        if (Physics.Raycast(HitCam.position, HitCam.transform.forward, out RaycastHit hit, 10, layerMask) && cr.state == State.idle && photonView.IsMine)
+        if (Physics.Raycast(HitCam.position, HitCam.forward, out RaycastHit hit, 10, layerMask) && cr.state == State.idle && photonView.IsMine)
         {
             if (hit.collider.CompareTag("pickuble"))
                 HandlePickup(hit);
