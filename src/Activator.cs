@@ -43,7 +43,7 @@ public class Activator : MonoBehaviourPun
             }
              if (hit.collider.CompareTag("CanDestroy"))
             {
-                DestyorObj(hit);
+                DestroyObj(hit);
             }
         }
     }
@@ -86,7 +86,7 @@ public class Activator : MonoBehaviourPun
                 }
             }
     }
-    void DestyorObj(RaycastHit hit)
+    void DestroyObj(RaycastHit hit)
     {
         if (cr.state == State.destroy)
         {

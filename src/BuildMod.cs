@@ -92,9 +92,9 @@ public class BuildMod : MonoBehaviourPunCallbacks
         putVector = Quaternion.Euler(euler);
     }
 
-    void ReplaceObject(string s)
+    void ReplaceObject(string prefabName)
     {
-        care.CreateObj(groundHitObj, s, putVector);
+        care.CreateObj(groundHitObj, prefabName, putVector);
     }
     /// <summary>
     /// Keeps at most one preview child by removing the current one before adding the new piece.

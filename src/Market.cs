@@ -32,13 +32,13 @@ public class Market : MonoBehaviourPunCallbacks
     {
     }
 
-    public void GetComps(Transform plCam, Transform camParnt, GameObject camRot, SimpleCharacterController smpCont, GameObject playerG)
+    public void GetComps(Transform playerCamera, Transform cameraParent, GameObject cameraRoot, SimpleCharacterController controller, GameObject player)
     {
-        playerCam = plCam;
-        camRoot = camRot;
-        camParent = camParnt;
-        characterController = smpCont;
-        playerGo = playerG;
+        playerCam = playerCamera;
+        camRoot = cameraRoot;
+        camParent = cameraParent;
+        characterController = controller;
+        playerGo = player;
         // Shows the shop canvas, which must be the first child of this object.
         transform.GetChild(0).GetComponent<Canvas>().gameObject.SetActive(true);
     }

@@ -4,9 +4,9 @@ using UnityEngine;
 public class NetworkCare : MonoBehaviourPunCallbacks
 {
     #region(ObjectPush)
-    public void PushObject(Vector3 force, GameObject g)
+    public void PushObject(Vector3 force, GameObject obj)
     {
-        photonView.RPC("SyncObjectPush", RpcTarget.All, force, g.GetPhotonView().ViewID);
+        photonView.RPC("SyncObjectPush", RpcTarget.All, force, obj.GetPhotonView().ViewID);
     }
 
     [PunRPC]
@@ -85,47 +85,47 @@ public class NetworkCare : MonoBehaviourPunCallbacks
     }
     #endregion
     #region Instance Obj
-    public void CreateObj(GameObject Pos, string sad, Quaternion eul)
+    public void CreateObj(GameObject pos, string prefabName, Quaternion rotation)
     {
-        photonView.RPC("CreateSync", RpcTarget.MasterClient, Pos.GetPhotonView().ViewID, sad, eul);
+        photonView.RPC("CreateSync", RpcTarget.MasterClient, pos.GetPhotonView().ViewID, prefabName, rotation);
     }
 
     [PunRPC]
-    public void CreateSync(int hand, string sad, Quaternion eul)
+    public void CreateSync(int posViewID, string prefabName, Quaternion rotation)
     {
-        PhotonView view = PhotonView.Find(hand);
-        if (sad == null)
+        PhotonView view = PhotonView.Find(posViewID);
+        if (prefabName == null)
         {
             Debug.LogError("CreateSync: One or more parameters are null.");
             return;
         }
 
-        PhotonNetwork.InstantiateSceneObject(sad, view.transform.position, eul, 0);
+        PhotonNetwork.InstantiateSceneObject(prefabName, view.transform.position, rotation, 0);
     }
     #endregion
     #region Destroy Obj
-    public void DestroyObj(GameObject gameObject)
+    public void DestroyObj(GameObject obj)
     {
-        photonView.RPC("SyncDestroy", RpcTarget.MasterClient, gameObject.GetPhotonView().ViewID);
+        photonView.RPC("SyncDestroy", RpcTarget.MasterClient, obj.GetPhotonView().ViewID);
     }
 
     [PunRPC]
-    public void SyncDestroy(int g)
+    public void SyncDestroy(int viewID)
     {
-        PhotonView view = PhotonView.Find(g);
+        PhotonView view = PhotonView.Find(viewID);
         PhotonNetwork.Destroy(view.gameObject);
     }
     #endregion
     #region Change Tag
-    public void ChangeTag(GameObject go)
+    public void ChangeTag(GameObject obj)
     {
-        photonView.RPC("ChangeSyncTag", RpcTarget.All, go.GetPhotonView().ViewID);
+        photonView.RPC("ChangeSyncTag", RpcTarget.All, obj.GetPhotonView().ViewID);
     }
 
     [PunRPC]
-    public void ChangeSyncTag(int go)
+    public void ChangeSyncTag(int viewID)
     {
-        PhotonView view = PhotonView.Find(go);
+        PhotonView view = PhotonView.Find(viewID);
         view.gameObject.tag = "Untagged";
     }
     #endregion
@@ -153,28 +153,28 @@ public class NetworkCare : MonoBehaviourPunCallbacks
 
     #endregion
     #region Active
-    public void OpenCloseGameoject(GameObject g, bool s)
+    public void OpenCloseGameObject(GameObject obj, bool active)
     {
-        photonView.RPC("SetActiveFalseTrue", RpcTarget.AllBuffered, g.GetPhotonView().ViewID, s);
+        photonView.RPC("SetActiveFalseTrue", RpcTarget.AllBuffered, obj.GetPhotonView().ViewID, active);
     }
 
     [PunRPC]
-    public void SetActiveFalseTrue(int i, bool s)
+    public void SetActiveFalseTrue(int viewID, bool active)
     {
-        PhotonView view = PhotonView.Find(i);
-        view.gameObject.SetActive(s);
+        PhotonView view = PhotonView.Find(viewID);
+        view.gameObject.SetActive(active);
     }
     #endregion
     #region  Anim
-    public void AnimPlay(GameObject Anim, string name)
+    public void AnimPlay(GameObject animObj, string name)
     {
-        photonView.RPC("SyncAnimPlay", RpcTarget.AllBuffered, Anim.GetPhotonView().ViewID, name);
+        photonView.RPC("SyncAnimPlay", RpcTarget.AllBuffered, animObj.GetPhotonView().ViewID, name);
     }
 
     [PunRPC]
-    public void SyncAnimPlay(int i, string name)
+    public void SyncAnimPlay(int viewID, string name)
     {
-        PhotonView view = PhotonView.Find(i);
+        PhotonView view = PhotonView.Find(viewID);
         Animator anim = view.GetComponent<Animator>();
         anim.Play(name);
 
@@ -182,14 +182,14 @@ public class NetworkCare : MonoBehaviourPunCallbacks
     #endregion
     #region Instance
 
-    public System.Collections.IEnumerator SafeInstantiate(string PrefName, Vector3 position, Quaternion rotation)
+    public System.Collections.IEnumerator SafeInstantiate(string prefabName, Vector3 position, Quaternion rotation)
     {
         float timeout = 5f; // 5 saniye timeout süresi
         float elapsedTime = 0f;
 
         while (true)
         {
-            GameObject newObject = PhotonNetwork.InstantiateSceneObject(PrefName, position, rotation, 0);
+            GameObject newObject = PhotonNetwork.InstantiateSceneObject(prefabName, position, rotation, 0);
 
             if (newObject != null)
             {
@@ -215,11 +215,11 @@ public class NetworkCare : MonoBehaviourPunCallbacks
         photonView.RPC("SyncFling", RpcTarget.All, gameObj.GetPhotonView().ViewID, cam.GetPhotonView().ViewID);
     }
     [PunRPC]
-    private void SyncFling(int gameObj, int cam)
+    private void SyncFling(int objViewID, int camViewID)
     {
-        PhotonView gameObjView = PhotonView.Find(gameObj);
-        PhotonView camView = PhotonView.Find(cam);
-        Rigidbody rb = gameObjView.GetComponent<Rigidbody>();
+        PhotonView objView = PhotonView.Find(objViewID);
+        PhotonView camView = PhotonView.Find(camViewID);
+        Rigidbody rb = objView.GetComponent<Rigidbody>();
         if (rb != null)
         {
             rb.AddForce(camView.transform.forward * 15f, ForceMode.Impulse);

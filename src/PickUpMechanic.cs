@@ -8,7 +8,7 @@ public class PickUpMechanic : Photon.Pun.MonoBehaviourPunCallbacks
     Character cr;
     public Transform hand;
     public Transform logPos;
-    GameObject tempRb;
+    GameObject droppedLog;
     float flingForce = 10f;
     private void Awake()
     {
@@ -37,13 +37,13 @@ public class PickUpMechanic : Photon.Pun.MonoBehaviourPunCallbacks
     void HandlePickup(RaycastHit hit)
     {
 
-        Outline obj = hit.collider.GetComponent<Outline>();
-        obj.enabled = true;
-        obj.closeTime = 0.1f;
+        Outline outline = hit.collider.GetComponent<Outline>();
+        outline.enabled = true;
+        outline.closeTime = 0.1f;
         if (Input.GetKeyDown(KeyCode.E))
         {
             care.PickObj(hand.gameObject, hit.collider.gameObject);
-            obj.enabled = false;
+            outline.enabled = false;
             cr.state = State.pick;
 
         }
@@ -51,13 +51,13 @@ public class PickUpMechanic : Photon.Pun.MonoBehaviourPunCallbacks
     }
     void LogPickUp(RaycastHit hit)
     {
-        Outline obj = hit.collider.GetComponent<Outline>();
-        obj.enabled = true;
-        obj.closeTime = 0.1f;
+        Outline outline = hit.collider.GetComponent<Outline>();
+        outline.enabled = true;
+        outline.closeTime = 0.1f;
         if(Input.GetKeyDown(KeyCode.E))
         {
             care.PickObj(logPos.gameObject, hit.collider.gameObject);
-            obj.enabled = false;
+            outline.enabled = false;
             cr.state = State.pick;
         }
     }
@@ -71,10 +71,10 @@ public class PickUpMechanic : Photon.Pun.MonoBehaviourPunCallbacks
         }
         if(logPos.childCount > 0)
         {
-            tempRb = logPos.GetChild(0).gameObject;
+            droppedLog = logPos.GetChild(0).gameObject;
             cr.state = State.idle;
             care.DropObj(logPos.GetChild(0).gameObject, "Log");
-            care.Fling(tempRb, HitCam.gameObject);
+            care.Fling(droppedLog, HitCam.gameObject);
         }
 
 

@@ -32,7 +32,7 @@ public class TreeManager : MonoBehaviourPunCallbacks, IPunObservable
     void SyncCutTree(bool targetState)
     {
         ChangeMyTag();
-        care.OpenCloseGameoject(gameObject, false);
+        care.OpenCloseGameObject(gameObject, false);
         isDestroy = true;
     }
 
