@@ -193,14 +193,14 @@ public class NetworkCare : MonoBehaviourPunCallbacks
 
             if (newObject != null)
             {
-                yield break; // Eðer obje oluþturulduysa döngüyü sonlandýr
+                yield break; // Eğer obje oluşturulduysa döngüyü sonlandır
             }
 
             elapsedTime += Time.deltaTime;
             if (elapsedTime >= timeout)
             {
                 Debug.LogError("SafeInstantiate: Instantiate timeout!");
-                yield break; // Eðer timeout süresi aþýldýysa döngüyü sonlandýr
+                yield break; // Eğer timeout süresi aşıldıysa döngüyü sonlandır
             }
 
             yield return null; // Bir sonraki frame'e geç

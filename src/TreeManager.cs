@@ -40,13 +40,13 @@ public class TreeManager : MonoBehaviourPunCallbacks, IPunObservable
     {
         if (stream.IsWriting)
         {
-            // Sýnýfýn verilerini veya durumunu stream aracýlýðýyla göndermek için aþaðýdaki satýrlarý uygulayýn.
+            // Sınıfın verilerini veya durumunu stream aracılığıyla göndermek için aşağıdaki satırları uygulayın.
             // Örnek olarak:
             stream.SendNext(isDestroy);
         }
         else
         {
-            // Sýnýfýn verilerini veya durumunu stream aracýlýðýyla almak için aþaðýdaki satýrlarý uygulayýn.
+            // Sınıfın verilerini veya durumunu stream aracılığıyla almak için aşağıdaki satırları uygulayın.
             // Örnek olarak:
             isDestroy = (bool)stream.ReceiveNext();
             if(isDestroy)
