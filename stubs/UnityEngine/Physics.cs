@@ -14,8 +14,14 @@ public class Collider : Component
     public Vector3 size = new Vector3(1, 1, 1);
 
     internal bool Live => enabled && !destroyed && gameObject.activeInHierarchy;
-    internal Vector3 Min => transform.position + transform.rotation * center - size / 2;
-    internal Vector3 Max => transform.position + transform.rotation * center + size / 2;
+    internal (Vector3 min, Vector3 max) Bounds
+    {
+        get
+        {
+            Vector3 mid = transform.position + transform.rotation * center;
+            return (mid - size / 2, mid + size / 2);
+        }
+    }
 }
 
 public struct RaycastHit
@@ -68,7 +74,7 @@ public static class Physics
         {
             if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
             float near = 0, far = float.MaxValue;
-            Vector3 min = c.Min, max = c.Max;
+            var (min, max) = c.Bounds;
             bool miss = false;
             for (int i = 0; i < 3 && !miss; i++)
             {
@@ -97,12 +103,13 @@ public static class Physics
         foreach (Rigidbody rb in Engine.Live<Rigidbody>())
             if (!rb.isKinematic) rb.transform.position = rb.transform.position + rb.velocity * Time.deltaTime;
         Collider[] cs = Engine.Live<Collider>().Where(c => c.enabled).ToArray();
+        var bounds = cs.Select(c => c.Bounds).ToArray();
         var now = new HashSet<(Collider, Collider)>();
         for (int i = 0; i < cs.Length; i++)
             for (int j = i + 1; j < cs.Length; j++)
             {
                 Collider a = cs[i], b = cs[j];
-                Vector3 amin = a.Min, amax = a.Max, bmin = b.Min, bmax = b.Max;
+                var ((amin, amax), (bmin, bmax)) = (bounds[i], bounds[j]);
                 if ((a.isTrigger || b.isTrigger) && a.gameObject != b.gameObject
                     && amin.x < bmax.x && bmin.x < amax.x && amin.y < bmax.y && bmin.y < amax.y && amin.z < bmax.z && bmin.z < amax.z)
                     now.Add((a, b));
